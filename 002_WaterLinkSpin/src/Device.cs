@@ -1,0 +1,9 @@
+namespace WaterLink_Spin
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    class Device
+    {
+    }
+}

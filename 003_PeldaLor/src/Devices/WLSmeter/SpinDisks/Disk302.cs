@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using PeldaLor.DeviceAPI;
+
+
+namespace PeldaLor.Devices.WLSmeter.SpinDisks
+{
+    /// <summary>
+    /// Same as Disk102, plus a bead test at the second scan.
+    /// </summary>
+    class Disk302 : SpinDisk
+    {
+        public override void runTestSeries(int tick, List<TestResult> results)
+        {
+            if (tick == 0)
+                SpinDisk.Meter.set_spin_speed(5000);
+            else if (9 == tick)
+                SpinDisk.Meter.set_spin_speed(300);
+            else if (15 == tick)
+            {
+                // All tests in this step read this scan.
+                RawCounts = SpinDisk.Meter.run_scan();
+                var fcl = new TestResult();
+                var tcl = new TestResult();
+
+                Dictionary<int, double[]> pHPRConstants = new Dictionary<int, double[]>(4);
+                pHPRConstants.Add(40, new double[] { 6.22949, 4.83038, -4.0049, 1.34407 });
+                pHPRConstants.Add(80, new double[] { 6.28081, 2.9239, -1.15137, 0.19121 });
+                pHPRConstants.Add(120, new double[] { 6.23477, 3.23593, -1.78586, 0.46703 });
+                pHPRConstants.Add(200, new double[] { 6.29424, 2.80984, -1.4919, 0.41843 });
+
+                // Alkalinity is computed before pH because runpHavgTest takes alk.value.
+                var alk = runALKTest(3, 11, new double[] { -25.57, 506.3, -728.7, 452 }, 0);
+                switch (SpinDisk.CurrentSample)
+                {
+                    // Cases 0 and 1 run the same chlorine tests; only case 2 differs.
+                    case 0:
+                        fcl = runFCLTest(2, 11,
+                            new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, false, 0, false);
+                        tcl = runTCLTest(7, 11,
+                            new double[] { -0.03803, 4.0811, 0.0889, 0.19548 }, fcl.value, true, 0, false);
+                        results.Add(fcl);
+                        results.Add(tcl);
+                        // Combined chlorine is total minus free, e.g. 3.10 - 2.40 = 0.70 ppm.
+                        results.Add(new TestResult { name = "Combined Cl", units = "ppm", range = "=", value = tcl.value - fcl.value, decimals = 2 });
+                        break;
+                    case 1:
+                        fcl = runFCLTest(2, 11,
+                            new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, false, 0, false);
+                        tcl = runTCLTest(7, 11,
+                            new double[] { -0.03803, 4.0811, 0.0889, 0.19548 }, fcl.value, true, 0, false);
+                        results.Add(fcl);
+                        results.Add(tcl);
+                        results.Add(new TestResult { name = "Combined Cl", units = "ppm", range = "=", value = tcl.value - fcl.value, decimals = 2 });
+                        break;
+                    // Case 2 runs free chlorine alone with its fifth argument true, and reports no
+                    // total or combined chlorine.
+                    case 2:
+                        fcl = runFCLTest(2, 11,
+                            new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, true, 0, false);
+                        results.Add(fcl);
+                        break;
+                }
+                results.Add(alk);
+                results.Add(runpHavgTest(1, 11, pHPRConstants, alk.value, 0));
+                writeAbsGridToLog(RawCounts);
+            }
+            else if (30 == tick)
+            {
+                RawCounts = SpinDisk.Meter.run_scan();
+                // Worked out right after the scan but added last, so it follows the other results
+                // in the list.
+                TestResult borBead = runBORBeadTest(9, 11, new double[] { -10.994, 32.138, 6.3945 });
+                var hardCoConstants = new Dictionary<int, double[]>(5);
+                switch (SpinDisk.CurrentSample)
+                {
+                    case 0:
+                        results.Add(runHARDCOTest(6, 11, new double[] { -10.243, 354.03, -307.03, 202.8 }));
+                        break;
+                    case 1:
+                        // Sample 1 uses its own hardness curve and is the only case that adds
+                        // salt.
+                        results.Add(runHARDCOTest(6, 11, new double[] { -6.9602, 358.95, -203.6, 159.05 }));
+                        results.Add(runSALTTest(4, 11, new double[] { -323.78, 4592.5, -3909.9, 19824 }));
+                        break;
+                    case 2:
+                        results.Add(runHARDCOTest(6, 11, new double[] { -10.243, 354.03, -307.03, 202.8 }));
+                        break;
+                }
+                results.Add(runFETest(8, 11, new double[] { -0.02386, 2.481, 0.19 }));
+                results.Add(runCUTest(5, 11, new double[] { 0, 8.633, -0.4238 }));
+                // Cyanuric acid is left out for sample 2.
+                if (SpinDisk.CurrentSample != 2)
+                    results.Add(runCYATest(10, 11, new double[] { 1.5111, 78.656, -16.793, 27.12 }));
+                results.Add(borBead);
+                writeAbsGridToLog(RawCounts);
+                // Tick 30 is the last step, so the disc is stopped here.
+                SpinDisk.Meter.set_spin_speed(0);
+            }
+        }
+    }
+}
