@@ -436,7 +436,7 @@ namespace PeldaLor
 			x.DiscDefenition = new DiskRDabs2();
 			ReagentTypes.Add(x);
 
-			ReagentTypes.Add(new Disc() { name = "Urea Demo Disc", value = 22, tags = new Dictionary<string, bool>() { { "disc", true }, { "pool", true }, { "spa", true }, { "chlorine", true }, { "internalrd", true } }, DiscDefenition = new DiscUreaDemo() });
+			ReagentTypes.Add(new Disc() { name = "Urea Demo Disc", value = 33, tags = new Dictionary<string, bool>() { { "disc", true }, { "pool", true }, { "spa", true }, { "chlorine", true }, { "internalrd", true } }, DiscDefenition = new DiscUreaDemo() });
 
 
 
