@@ -20,6 +20,7 @@ namespace WaterLink_Spin {
 			this.okButton = new Button();
 			this.resultsListBox.Location = new Point(12, 12);
 			this.resultsListBox.Size = new Size(336, 260);
+			this.resultsListBox.BackColor = Color.White;
 			this.okButton.Location = new Point(273, 280);
 			this.okButton.Size = new Size(75, 28);
 			this.okButton.Text = "OK";
