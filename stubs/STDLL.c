@@ -8,7 +8,9 @@
  *   CODE DECIMALS VALUE         one result: the meter's result code, its decimals and its value
  *   error N                     the test ends with error code N instead of results
  * A test reports progress (callback code 2) from its own thread, then test done (code 0) with 0
- * and the results in the 112-byte test data buffer, or with the error code.
+ * and the results in the 112-byte test data buffer, or with the error code. The firmware version
+ * is read at the first search after the device is initialised; a bootload raises it to the
+ * bootloader's.
  */
 #include <pthread.h>
 #include <stdio.h>
@@ -76,7 +78,7 @@ static void *run_test(void *arg)
 	return NULL;
 }
 
-int st_initDevice(void) { return 0; }
+int st_initDevice(void) { firmware = -1; return 0; }
 int st_destroyDevice(void) { return 0; }
 int st_findNorrimex(void) { int e; return load(&e); }
 int st_rptFWVersion(void) { return firmware; }

@@ -10,7 +10,7 @@
  *   scan failed N               a scan that fails: norrimex_fullSingle returns N
  * Each norrimex_fullSingle takes the next scan, the last one repeats. Stopping the motor ends a
  * run: the file is read again and the next run starts at its first scan. The firmware version is
- * read once; a bootload raises it to the bootloader's.
+ * read when the device is initialised; a bootload raises it to the bootloader's.
  */
 #include <stdio.h>
 #include <stdlib.h>
@@ -75,7 +75,7 @@ static void load(void)
 		firmware = fw;
 }
 
-int norrimex_initDevice(void) { load(); return 0; }
+int norrimex_initDevice(void) { firmware = -1; load(); return 0; }
 int norrimex_destroyDevice(void) { return 0; }
 int norrimex_findNorrimex(void) { return found ? 0 : -2; }
 int norrimex_rptFWVersion(void) { return firmware; }
