@@ -221,7 +221,7 @@ namespace WaterLink_Spin
         {
             StringBuilder sb = new StringBuilder();
             sb.Append(string.Format("{0},{1},{2:###0.###},{3}", range, name, getRoundedvalue(), units));
-            for(int i = 3; i < rowCount; i++)
+            for(int i = 4; i < rowCount; i++)
                 sb.Append(",");
             sb.Append("\n");
             return sb.ToString();
