@@ -86,6 +86,14 @@ namespace Tests
         }
 
         [Fact]
+        public void EachDiscsValueIsItsListPositionSoBeginWaterTestRunsThatDisc()
+        {
+            var discs = new SpinMeter("libs", "").GetInfo().SupportedReagentTypes;
+            Assert.Equal(Enumerable.Range(0, discs.Count), discs.Select(d => d.value));
+            Assert.Equal("Urea Demo Disc", discs[33].name);
+        }
+
+        [Fact]
         public void FailedScanIsReportedAndEndsTheSeries()
         {
             ScanFile("scan failed 3");
