@@ -127,6 +127,23 @@ namespace Tests
         }
 
         [Fact]
+        public void FirmwareUpdateBootloadsAMeterThatNeedsIt()
+        {
+            ScanFile("firmware 1", "bootloader 2");
+            var meter = new SpinMeter("libs", "");
+            var progress = new List<int>();
+            AllaTecMeter.ReportProgressCallback = p => progress.Add(p);
+            AllaTecMeter.reportFirmwareUpdateresultCallback = r => done.Set();
+            Assert.True(meter.NeedsUpdate());
+
+            meter.beginFirmwareUpdate();
+            Assert.True(done.Wait(TimeSpan.FromSeconds(10)), "no update result");
+            Assert.Equal(100, progress.Last());
+            Assert.False(meter.NeedsUpdate());
+            Assert.Equal(2, meter.GetInfo().FirmwareVersion);
+        }
+
+        [Fact]
         public void NorrimexServerAnswersGetInfoAndRunTest()
         {
             Disk501ScanFile();

@@ -48,6 +48,21 @@ namespace Tests
         }
 
         [Fact]
+        public void FirmwareUpdateBootloadsAMeterThatNeedsIt()
+        {
+            ResultFile("firmware 1", "bootloader 2");
+            var meter = new SpinTouchDevice();
+            AllaTecMeter.reportFirmwareUpdateresultCallback = r => done.Set();
+            Assert.True(meter.GetInfo().Connected);
+            Assert.True(meter.NeedsUpdate());
+
+            meter.beginFirmwareUpdate();
+            Assert.True(done.Wait(TimeSpan.FromSeconds(10)), "no update result");
+            Assert.False(meter.NeedsUpdate());
+            Assert.Equal(2, meter.GetInfo().FirmwareVersion);
+        }
+
+        [Fact]
         public void ErrorCodeIsReportedAndAMissingMeterIsNotFound()
         {
             ResultFile("error 2002");
