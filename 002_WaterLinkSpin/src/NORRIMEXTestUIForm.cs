@@ -276,6 +276,7 @@ namespace WaterLink_Spin {
 
 		private void sanitizerComboBox_SelectedIndexChanged(object sender, EventArgs e) {
 			filterDiscs();
+			this.Invoke(setControls, this, UIState.Ready);
 		}
 		private void filterSampleTypes() {
 			string tagFilter;
