@@ -79,7 +79,7 @@ namespace WaterLink_Spin.Properties
 
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("logs")]
+        [global::System.Configuration.DefaultSettingValueAttribute(".")]
         public string LogDirectoryName
         {
             get
