@@ -26,7 +26,7 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
         #endregion
 
         #region ticks and wells
-        // Series ticks and well numbers that the sibling discs write as literals.
+        // Series ticks and well numbers by the names that Disk301, 400, 401, 501QC and 601QC use.
         protected const int START_SPIN = 0, blank = 1, conditioning = 2, blankDrop = 5, dropSpeed = 9, sample = 15, spindown = 30;
         protected const int langolier = 1, FCLhot = 2, BIG = 2, CU = 3, HARD = 4, TCLhot = 6, SHOCK = 6, ALK = 7, FE = 8, BOR = 9, CYA = 10, phCoef = 11;
         #endregion
