@@ -70,6 +70,7 @@ namespace Tests
             var info = meter.GetInfo();
             Assert.True(info.Connected);
             Assert.Equal("501 Series 3-Way Disk", info.SupportedReagentTypes[14].name);
+            Assert.Equal("", meter.GetLog());
 
             meter.BeginWaterTest(0, 14);
             Assert.Null(meter.GetResults());
@@ -97,9 +98,8 @@ namespace Tests
         public void FailedScanIsReportedAndEndsTheSeries()
         {
             ScanFile("scan failed 3");
+            // Straight after construction, with no GetInfo, as the class example does.
             var meter = new SpinMeter("libs", "");
-            meter.GetInfo();
-
             meter.BeginWaterTest(0, 14);
             Assert.True(done.Wait(TimeSpan.FromSeconds(60)), "series did not end");
             Assert.Equal(new[] { 3, 42 }, errors);
@@ -132,8 +132,9 @@ namespace Tests
             ScanFile("firmware 1", "bootloader 2");
             var meter = new SpinMeter("libs", "");
             var progress = new List<int>();
+            var updateResults = new List<int>();
             AllaTecMeter.ReportProgressCallback = p => progress.Add(p);
-            AllaTecMeter.reportFirmwareUpdateresultCallback = r => done.Set();
+            AllaTecMeter.reportFirmwareUpdateresultCallback = r => { lock (updateResults) updateResults.Add(r); if (updateResults.Count == 2) done.Set(); };
             Assert.True(meter.NeedsUpdate());
 
             meter.beginFirmwareUpdate();
@@ -141,6 +142,16 @@ namespace Tests
             Assert.Equal(100, progress.Last());
             Assert.False(meter.NeedsUpdate());
             Assert.Equal(2, meter.GetInfo().FirmwareVersion);
+            // The meter's bootload-done callback reports 0 (good), the update worker 1 (updated).
+            Assert.Equal(new[] { 0, 1 }, updateResults);
+
+            // A meter that is already current reports 0 alone: no update ran.
+            updateResults.Clear();
+            done.Reset();
+            AllaTecMeter.reportFirmwareUpdateresultCallback = r => { lock (updateResults) updateResults.Add(r); done.Set(); };
+            meter.beginFirmwareUpdate();
+            Assert.True(done.Wait(TimeSpan.FromSeconds(10)), "no result for a current meter");
+            Assert.Equal(new[] { 0 }, updateResults);
         }
 
         [Fact]

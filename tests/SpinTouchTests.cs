@@ -45,6 +45,11 @@ namespace Tests
             Assert.Equal(new[] { 1.23m, 7.4m, 95m }, results.Select(r => r.value));
             Assert.Equal(new[] { "ppm", "", "ppm" }, results.Select(r => r.units));
             Assert.All(results, r => Assert.Equal("=", r.range));
+
+            done.Reset();
+            meter.BeginWaterTest(0, 0);
+            Assert.True(done.Wait(TimeSpan.FromSeconds(30)), "no results from the second test");
+            Assert.Equal(3, meter.GetResults().Count);
         }
 
         [Fact]
@@ -52,7 +57,8 @@ namespace Tests
         {
             ResultFile("firmware 1", "bootloader 2");
             var meter = new SpinTouchDevice();
-            AllaTecMeter.reportFirmwareUpdateresultCallback = r => done.Set();
+            int result = -1;
+            AllaTecMeter.reportFirmwareUpdateresultCallback = r => { result = r; done.Set(); };
             Assert.True(meter.GetInfo().Connected);
             Assert.True(meter.NeedsUpdate());
 
@@ -60,6 +66,13 @@ namespace Tests
             Assert.True(done.Wait(TimeSpan.FromSeconds(10)), "no update result");
             Assert.False(meter.NeedsUpdate());
             Assert.Equal(2, meter.GetInfo().FirmwareVersion);
+
+            // A meter that is already current reports 0: no update ran.
+            Thread.Sleep(500);
+            done.Reset();
+            meter.beginFirmwareUpdate();
+            Assert.True(done.Wait(TimeSpan.FromSeconds(10)), "no result for a current meter");
+            Assert.Equal(0, result);
         }
 
         [Fact]

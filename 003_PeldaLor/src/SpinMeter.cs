@@ -50,7 +50,7 @@ namespace PeldaLor
 		public const int DO_ADC_RESULT_BAD_STATUS = 9;
 		public const int DO_ADC_RESULT_GOOD_OF = 256;
 
-		private StringBuilder logBuffer;
+		private StringBuilder logBuffer = new StringBuilder();
 
 		/// <summary>
 		/// This is static and shared by all meters. It is written from updateTestStatus on whatever
@@ -551,10 +551,10 @@ namespace PeldaLor
 			// completion handler clears it.
 			info.Busy = true;
 			info.Error = 0;
-			// The reagent argument is a position in SupportedReagentTypes, not a Disc value, and
-			// that list is filled only in GetInfo, so GetInfo must have run first. An index past
-			// the end throws ArgumentOutOfRangeException.
-			beginNORRIMEXTest(sample, (info.SupportedReagentTypes[reagent] as Disc).DiscDefenition);
+			// The reagent argument is a position in ReagentTypes, the list that GetInfo reports as
+			// SupportedReagentTypes, not a Disc value. An index past the end throws
+			// ArgumentOutOfRangeException.
+			beginNORRIMEXTest(sample, (ReagentTypes[reagent] as Disc).DiscDefenition);
 		}
 
 		public static TDLLStatusData norrimex_getStatusStruct()
@@ -665,11 +665,12 @@ namespace PeldaLor
 			// Versions compare as plain integers. A bootload starts only when the bootloader
 			// reports a higher number than the running firmware.
 			if (norrimex_rptBootloadVersion() > norrimex_rptFWVersion())
+			{
 				norrimex_startBootload();
+				e.Result = 1;
+			}
 			else
 				e.Result = 0;
-
-			e.Result = 1;
 		}
 
 		private void firmwareUpdateWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -934,9 +935,8 @@ namespace PeldaLor
 				}
 			}
 
-			// logBuffer exists only after initalizeLog, which BeginWaterTest calls, so logging
-			// before the first test throws NullReferenceException. The counter starts at 1 and
-			// counts scans since that call.
+			// logBuffer starts empty and initalizeLog, which BeginWaterTest calls, starts it again.
+			// The counter starts at 1 there and counts scans since that call.
 			write_log(String.Format("Mensurment,{0},Raw Counts", mesurementCount));
 			write_log(String.Format("Wavelength,Well 1,Well 2,Well 3,Well 4, Well 5, Well 6, Well 7, Well 8, Well 9, Well 10, Well 11, Well 12"));
 			mesurementCount++;

@@ -542,6 +542,7 @@ namespace PeldaLor.Devices.SpinTouchMeter
 
         public override void BeginWaterTest(int sample, int reagent, int use = 0)
         {
+            results.Clear();
             st_startTestSequence(reagent, sample);
         }
 
@@ -615,11 +616,10 @@ namespace PeldaLor.Devices.SpinTouchMeter
                 st_startBootload();
                 st_updateZeroEEPROM();
                 st_setSpashScreen();
+                e.Result = 1;
             }
             else
                 e.Result = 0;
-
-            e.Result = 1;
         }
 
         public override bool NeedsUpdate()
