@@ -167,11 +167,30 @@ namespace Tests
                 Assert.Equal(7, info["FirmwareVersion"]);
                 Assert.Equal(34, ((System.Collections.ArrayList)info["SupportedReagentTypes"]).Count);
 
-                var response = js.Deserialize<DeviceResponce>(client.UploadString("http://localhost/norrimex/LocalSpin/RunTest/", "{\"sample\":0,\"reagent\":14}"));
+                // A body that is not a request, or a reagent that names no disc, gets ERROR.
+                foreach (string bad in new[] { "", "not json", "{\"sample\":0,\"reagent\":99}" })
+                    Assert.Equal(ResponceCode.ERROR, js.Deserialize<DeviceResponce>(client.UploadString("http://localhost/norrimex/LocalSpin/RunTest/", bad)).status);
+
+                var test = new WebClient().UploadStringTaskAsync("http://localhost/norrimex/LocalSpin/RunTest/", "{\"sample\":0,\"reagent\":14}");
+                while (!(bool)js.Deserialize<Dictionary<string, object>>(client.DownloadString("http://localhost/norrimex/LocalSpin/GetInfo/"))["Busy"])
+                    Thread.Sleep(100);
+                // A request while the test runs is answered at once.
+                Assert.Equal(ResponceCode.Buisy, js.Deserialize<DeviceResponce>(client.UploadString("http://localhost/norrimex/LocalSpin/RunTest/", "{\"sample\":0,\"reagent\":14}")).status);
+                Assert.False(test.IsCompleted);
+
+                var response = js.Deserialize<DeviceResponce>(test.Result);
                 Assert.Equal(ResponceCode.GOOD, response.status);
                 Assert.Equal(new[] { "Free Cl", "Total Cl", "pH" }, response.results.Select(r => r.name));
+
+                server.StopServer();
+                Assert.Throws<WebException>(() => client.DownloadString("http://localhost/norrimex/LocalSpin/GetInfo/"));
             }
-            server.StopServer();
+        }
+
+        [Fact]
+        public void RawWellArrayMarshalsFourRowsOfTwelveWells()
+        {
+            Assert.Equal(4 * 12 * sizeof(int), System.Runtime.InteropServices.Marshal.SizeOf(typeof(TRawWellArray)));
         }
 
         [Fact]

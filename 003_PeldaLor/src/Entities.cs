@@ -48,7 +48,7 @@ namespace PeldaLor
     public struct TRawWellArray
     {
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
-        public TRawRow channels;
+        public TRawRow[] channels;
     }
 
     /// <summary>

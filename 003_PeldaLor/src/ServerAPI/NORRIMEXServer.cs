@@ -53,6 +53,9 @@ namespace PeldaLor.ServerAPI
         public void StatusRequest(IAsyncResult result)
         {
             var listner = (HttpListener)result.AsyncState;
+            // StopServer closes the listener, which ends the pending call with no request.
+            if (!listner.IsListening)
+                return;
 
             var context = listner.EndGetContext(result);
             var req = context.Request;
@@ -75,8 +78,13 @@ namespace PeldaLor.ServerAPI
         public void WaterTestrequest(IAsyncResult result)
         {
             var listner = (HttpListener)result.AsyncState;
+            // StopServer closes the listener, which ends the pending call with no request.
+            if (!listner.IsListening)
+                return;
 
             var context = listner.EndGetContext(result);
+            // Listening again at once, so a request that comes while a test runs is answered Buisy.
+            waterTestListner.BeginGetContext(WaterTestrequest, waterTestListner);
             var req = context.Request;
             var resp = context.Response;
 
@@ -92,9 +100,20 @@ namespace PeldaLor.ServerAPI
                 contents = sr.ReadToEnd();
             }
 
-            var devreq = js.Deserialize<DeviceRequest>(contents);
+            DeviceRequest devreq = null;
+            try
+            {
+                devreq = js.Deserialize<DeviceRequest>(contents);
+            }
+            catch (Exception)
+            { }
 
-            if (norrimexMeter.GetInfo().Busy)
+            // An empty or malformed body, or a reagent that names no disc, gets ERROR.
+            if (devreq == null || devreq.reagent < 0 || devreq.reagent >= norrimexMeter.ReagentTypes.Count)
+            {
+                responce.status = ResponceCode.ERROR;
+            }
+            else if (norrimexMeter.GetInfo().Busy)
             {
                 responce.status = ResponceCode.Buisy;
             }
@@ -122,7 +141,6 @@ namespace PeldaLor.ServerAPI
 
             outstream.Write(buffer, 0, buffer.Length);
             outstream.Close();
-            waterTestListner.BeginGetContext(WaterTestrequest, waterTestListner);
         }
 
         private static void OnBrodcastTimerElapsed(Object source, ElapsedEventArgs e)
@@ -131,6 +149,8 @@ namespace PeldaLor.ServerAPI
 
         public void StopServer()
         {
+            waterTestListner.Close();
+            statusRequestListener.Close();
             norrimexMeter.disconnectMeter();
         }
     }
