@@ -89,6 +89,20 @@ namespace Tests
         }
 
         [Fact]
+        public void RatioTestsOfWellsThatMatchTheirBlankStayOutOfRange()
+        {
+            // Every count is zero before a scan, so each well matches the blank and each
+            // absorbance is 0.
+            var bead = disc.runBORBeadTest(9, 11, new[] { -10.994, 32.138, 6.3945 });
+            Assert.Equal("#", bead.range);
+            Assert.Equal(-1m, bead.value);
+            Assert.Equal("#", disc.runSALTTest(4, 11, new[] { -1016.3, 2054 }).range);
+
+            var curves = new Dictionary<int, double[]> { { 40, new[] { 6.0 } }, { 120, new[] { 6.0 } } };
+            Assert.Equal("#", disc.runpHTest(1, 11, curves, 2, new[] { 6.0, 1 }, 3, new[] { 8.0, 1 }, 50m).range);
+        }
+
+        [Fact]
         public void HardnessInterpolatesByBorateAndHighRangeOverrides()
         {
             var curves = new Dictionary<int, double[]> { { 0, new[] { 100.0 } }, { 20, new[] { 200.0 } }, { 40, new[] { 300.0 } }, { 80, new[] { 380.0 } } };

@@ -254,7 +254,7 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
         /// Chooses between three estimates. If the alkalinity-averaged pH is from 6.75 to 8 it is
         /// used as is. Above 8 the high-range ratio curve is used, and below 6.75 the low-range
         /// curve, which takes the natural log of the 568/428 ratio. The result is neither clamped
-        /// nor range-flagged.
+        /// nor flagged "+" or "-"; a chosen curve that gives no number leaves it "#".
         /// </summary>
         public TestResult runpHTest(int prSample, int blankWell, Dictionary<int, double[]> prConstants, int lrSample, double[] lrConstants, int hrSample, double[] hrConstants, decimal alk)
         {
@@ -272,12 +272,15 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
             
 
             // A zero 428 nm absorbance makes this division infinite, and a ratio of zero or less
-            // makes Math.Log return NaN or -infinity. Convert.ToDecimal then throws.
+            // makes Math.Log return NaN or -infinity.
             var llr = polly(lrConstants, Math.Log(abs(RawCounts[568][lrSample], RawCounts[568][blankWell]) / abs(RawCounts[428][lrSample], RawCounts[428][blankWell])));
             var lhr = polly(hrConstants, abs(RawCounts[568][hrSample], RawCounts[568][blankWell]) / abs(RawCounts[428][hrSample], RawCounts[428][blankWell]));
 
-            // If llr or lhr is NaN or infinite, Convert.ToDecimal throws an OverflowException.
-            y.value = (davg >= 6.75) ? (davg <= 8 ? Convert.ToDecimal(davg) : Convert.ToDecimal(lhr)) : Convert.ToDecimal(llr);
+            // If the curve chosen gives NaN or an infinity, the result stays "#".
+            var ph = (davg >= 6.75) ? (davg <= 8 ? davg : lhr) : llr;
+            if (double.IsNaN(ph) || double.IsInfinity(ph))
+                return y;
+            y.value = Convert.ToDecimal(ph);
             y.range = "=";
             return y;
         }
@@ -544,12 +547,14 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
         {
             var y = new TestResult() { name = "Borate", decimals = 0, units = "ppm", value = -1, range = "#" };
 
-            // Despite the name, this reads 428 nm. If A525 is zero the ratio is infinite and
-            // Convert.ToDecimal throws.
+            // Despite the name, this reads 428 nm. If A525 is zero the ratio is infinite or NaN,
+            // and the result stays "#".
             var A568 = abs(RawCounts[428][sampleWell], RawCounts[428][blankWell]);
             var A525 = abs(RawCounts[525][sampleWell], RawCounts[525][blankWell]);
 
             var absorbance = A568 / A525;
+            if (double.IsNaN(absorbance) || double.IsInfinity(absorbance))
+                return y;
 
             y.value = Convert.ToDecimal(polly(constants, absorbance));
 
@@ -571,11 +576,13 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
             var y = new TestResult() { name = "Salt", decimals = 0, units = "ppm", value = -1, range = "#" };
 
             // The names are swapped: A568 is 428 nm and A525 is 568 nm. The ratio used is 428 over
-            // 568.
+            // 568; if A525 is zero it is infinite or NaN, and the result stays "#".
             var A568 = abs(RawCounts[428][sampleWell], RawCounts[428][blankWell]);
             var A525 = abs(RawCounts[568][sampleWell], RawCounts[568][blankWell]);
 
             var absorbance = A568 / A525;
+            if (double.IsNaN(absorbance) || double.IsInfinity(absorbance))
+                return y;
 
             y.value = Convert.ToDecimal(polly(constants, absorbance));
 
