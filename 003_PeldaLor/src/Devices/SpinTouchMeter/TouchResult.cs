@@ -5,7 +5,7 @@ namespace PeldaLor.Devices.SpinTouchMeter
 {
     /// <summary>
     /// Maps a meter result code, decimal count and raw value to a named result with units; decimals
-    /// and rounding apply to every code, including out-of-range.
+    /// apply to every code, including out-of-range, and rounding to every reading.
     /// </summary>
     class TouchResult : TestResult
     {
@@ -332,8 +332,9 @@ namespace PeldaLor.Devices.SpinTouchMeter
             // Math.Round(float, int) rounds to the nearest even digit and accepts only 0 to 15
             // decimals; a larger dec throws.
             decimals = Convert.ToInt32(dec);
-            // The out-of-range value -1 is rounded too, which leaves it -1.
-            this.value = Convert.ToDecimal(Math.Round(val, this.decimals));
+            // The out-of-range value -1 stays; only a reading is rounded.
+            if (type != 0)
+                this.value = Convert.ToDecimal(Math.Round(val, this.decimals));
         }
     }
 }
