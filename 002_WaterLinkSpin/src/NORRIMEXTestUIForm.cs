@@ -80,8 +80,8 @@ namespace WaterLink_Spin {
 					self.progressBar1.Visible = true;
 					self.meterStatusLabel.Visible = true;
 					self.meterStatusLabel.Text = "Updating meter Firmware. Do not disconnect your meter.";
-					self.discComboBox.Enabled = !Settings.Default.LockDisc;
-					self.sanitizerComboBox.Enabled = !Settings.Default.LockSample;
+					self.discComboBox.Enabled = false;
+					self.sanitizerComboBox.Enabled = false;
 				break;
 				case UIState.Connecting:
 					self.startTestButton.Visible = false;
@@ -341,7 +341,6 @@ namespace WaterLink_Spin {
 		}
 
 		public void reportError(int errorCode) {
-			this.Invoke(setControls, this, UIState.Ready);
 			var _errorForm = new ErrorMessage();
 			switch(errorCode) {
 				case 2001:
@@ -377,6 +376,8 @@ namespace WaterLink_Spin {
 			}
 
 			_errorForm.ShowDialog();
+			// Ready comes after the dialog, as with LockDisc and LockSample it starts the next test.
+			this.Invoke(setControls, this, UIState.Ready);
 		}
 		public void reportBootLoadresult(int resultCode) {
 			this.Invoke(setControls, this, UIState.Ready);
