@@ -77,6 +77,19 @@ namespace Tests
         }
 
         [Fact]
+        public void SendDataGoesOnWhenNoPipeServerAnswers()
+        {
+            var settings = Settings.Default;
+            settings.SendToPipe = true;
+            settings.SendToHTTP = settings.WriteLog = settings.SendToFile = settings.ShowOnScreen = false;
+            settings.NamedPipeServername = ".";
+            settings.NamedPipeName = "wls-test-" + Path.GetRandomFileName();
+
+            var send = Task.Run(() => new IOBundle(new SpinMeter("libs", "")).sendData(new List<APITestReslut> { Result("=", "pH", 7.5m, 1, "") }));
+            Assert.True(send.Wait(30000), "sendData still waits for the pipe");
+        }
+
+        [Fact]
         public void ResultFormatsRoundHalvesAwayFromZero()
         {
             var free = Result("=", "Free Cl", 2.345m, 2, "ppm");

@@ -39,7 +39,8 @@ namespace WaterLink_Spin
                 pipe = new NamedPipeClientStream(Settings.Default.NamedPipeServername, Settings.Default.NamedPipeName, PipeDirection.Out, PipeOptions.Asynchronous);
 
             if (pipe.IsConnected) return;
-            pipe.Connect();
+            // With no pipe server this throws TimeoutException after five seconds.
+            pipe.Connect(5000);
         }
 
         public void closePipe()
@@ -62,14 +63,20 @@ namespace WaterLink_Spin
 
             if (Settings.Default.SendToPipe)
             {
-                openPipe();
-                // Disposing the writer also disposes the pipe stream, so the connection is closed
-                // and reopened for every batch.
-                using (var sw = new StreamWriter(pipe))
+                // A pipe that no server opens in time is skipped, so the other outputs still run.
+                try
                 {
-                    foreach (string line in textLines)
-                        sw.WriteLine(line);
+                    openPipe();
+                    // Disposing the writer also disposes the pipe stream, so the connection is
+                    // closed and reopened for every batch.
+                    using (var sw = new StreamWriter(pipe))
+                    {
+                        foreach (string line in textLines)
+                            sw.WriteLine(line);
+                    }
                 }
+                catch (TimeoutException)
+                { }
                 closePipe();
             }
 
@@ -229,7 +236,7 @@ namespace WaterLink_Spin
 
         public string toJson()
         {
-            return string.Format("{{'name'='{0}','value'={1},'range'='{2}'}}", name, getRoundedvalue(), range);
+            return new JavaScriptSerializer().Serialize(new { name, value = getRoundedvalue(), range });
         }
     }
 
