@@ -29,9 +29,8 @@ namespace PeldaLor
 		public const int NORRIMEX_ERR_NO_DEVICE_OR_NO_NORRIMEX = -999;
 		public const int NORRIMEX_ERR_LID_OPEN = -1;
 		/// <summary>
-		/// updateTestStatus switches on literal codes equal to these: 0 test done, 2 test progress,
-		/// 3 bootloader progress, 4 bootloader done. Code 1 falls through to default and is
-		/// ignored.
+		/// The codes that updateTestStatus switches on. NORRIMEX_CALLBACK_TEST_STEP falls through
+		/// to default and is ignored.
 		/// </summary>
 		public const int NORRIMEX_CALLBACK_TEST_DONE = 0;
 		public const int NORRIMEX_CALLBACK_TEST_STEP = 1;
@@ -519,12 +518,12 @@ namespace PeldaLor
 			info.SeriealNumber = "meter 123";
 			info.SupportedReagentTypes = ReagentTypes;
 			info.SupportedSampleTypes = SampleTypes;
-			// Bit 0x04 of Switches sets Error to -1, the value of NORRIMEX_ERR_LID_OPEN. GetInfo never
-			// clears it. Only BeginWaterTest resets Error to 0, and GetResults returns null while
-			// it is non-zero.
+			// Bit 0x04 of Switches sets Error to NORRIMEX_ERR_LID_OPEN. GetInfo never clears it.
+			// Only BeginWaterTest resets Error to 0, and GetResults returns null while it is
+			// non-zero.
 			if ((norrimex_getStatusStruct().Switches & 0x04) != 0)
 			{
-				info.Error = -1;
+				info.Error = NORRIMEX_ERR_LID_OPEN;
 			}
 			return info;
 		}
@@ -692,8 +691,8 @@ namespace PeldaLor
 		{
 			switch (cbCode)
 			{
-				case 0:
-					if (cbVal == 0)
+				case NORRIMEX_CALLBACK_TEST_DONE:
+					if (cbVal == DO_ADC_RESULT_GOOD)
 					{
 						// The results are marshalled from the DLL's buffer into a managed copy.
 						TTestResults testResults = (TTestResults)Marshal.PtrToStructure(norrimex_reportTestResults(), typeof(TTestResults));
@@ -711,20 +710,19 @@ namespace PeldaLor
 						ReportresultsCallback(results);
 					}
 					else
-						ReportErrorCallback((int)cbVal);
+						ReportErrorCallback(cbVal);
 					break;
-				case 2:
-					// Integer division happens before conversion, so 4550 becomes 45; the fraction
-					// is dropped, not rounded.
-					progress = Convert.ToInt32(cbVal / 100);
-					ReportProgressCallback((int)progress);
+				case NORRIMEX_CALLBACK_TEST_PROG:
+					// Integer division drops the fraction, so 4550 becomes 45, not rounded.
+					progress = cbVal / 100;
+					ReportProgressCallback(progress);
 					break;
-				case 3:
-					progress = Convert.ToInt32(cbVal);
-					ReportProgressCallback((int)progress);
+				case NORRIMEX_CALLBACK_BL_PROG:
+					progress = cbVal;
+					ReportProgressCallback(progress);
 					break;
-				case 4:
-					reportFirmwareUpdateresultCallback((int)cbVal);
+				case NORRIMEX_CALLBACK_BL_DONE:
+					reportFirmwareUpdateresultCallback(cbVal);
 					break;
 				default:
 					break;
@@ -771,8 +769,7 @@ namespace PeldaLor
 			// decides.
 			if (0 < norrimex_rptSpeed())
 				return true;
-			int code = norrimex_findNorrimex();
-			if (code == 0)
+			if (norrimex_findNorrimex() == 0)
 				return true;
 			return false;
 		}
@@ -916,22 +913,22 @@ namespace PeldaLor
 				// if well 12 is above 100 and well 11 is below 85% of the default blank, replace well 11 with the default blank
 				if (dark_readings[428][12] > 100 && dark_readings[428][11] < 0.85 * defaultBlanks.led428)
 				{
-					dark_readings[428][11] = (int)(defaultBlanks.led428);
+					dark_readings[428][11] = defaultBlanks.led428;
 				}
 
 				if (dark_readings[525][12] > 100 && dark_readings[525][11] < 0.85 * defaultBlanks.led525)
 				{
-					dark_readings[525][11] = (int)(defaultBlanks.led525);
+					dark_readings[525][11] = defaultBlanks.led525;
 				}
 
 				if (dark_readings[568][12] > 100 && dark_readings[568][11] < 0.85 * defaultBlanks.led568)
 				{
-					dark_readings[568][11] = (int)(defaultBlanks.led568);
+					dark_readings[568][11] = defaultBlanks.led568;
 				}
 
 				if (dark_readings[635][12] > 100 && dark_readings[635][11] < 0.85 * defaultBlanks.led635)
 				{
-					dark_readings[635][11] = (int)(defaultBlanks.led635);
+					dark_readings[635][11] = defaultBlanks.led635;
 				}
 			}
 

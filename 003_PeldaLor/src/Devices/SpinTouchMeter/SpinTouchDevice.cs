@@ -527,11 +527,11 @@ namespace PeldaLor.Devices.SpinTouchMeter
                     }
                     break;
                 case NORRIMEX_CALLBACK_TEST_PROG:
-                    progress = Convert.ToInt32(cbVal);
+                    progress = cbVal;
                     ReportProgressCallback(progress);
                     break;
                 case NORRIMEX_CALLBACK_BL_PROG:
-                    progress = Convert.ToInt32(cbVal);
+                    progress = cbVal;
                     ReportProgressCallback(progress);
                     break;
                 case NORRIMEX_CALLBACK_BL_DONE:

@@ -331,7 +331,7 @@ namespace PeldaLor.Devices.SpinTouchMeter
             }
             // Math.Round(float, int) rounds to the nearest even digit and accepts only 0 to 15
             // decimals; a larger dec throws.
-            decimals = Convert.ToInt32(dec);
+            decimals = dec;
             // The out-of-range value -1 stays; only a reading is rounded.
             if (type != 0)
                 this.value = Convert.ToDecimal(Math.Round(val, this.decimals));
