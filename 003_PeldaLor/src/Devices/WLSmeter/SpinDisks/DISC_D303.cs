@@ -28,7 +28,7 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
         #region ticks and wells
         // Series ticks and well numbers by the names that Disk301, 400, 401, 501QC and 601QC use.
         protected const int START_SPIN = 0, blank = 1, conditioning = 2, blankDrop = 5, dropSpeed = 9, sample = 15, spindown = 30;
-        protected const int langolier = 1, FCLhot = 2, BIG = 2, CU = 3, HARD = 4, TCLhot = 6, SHOCK = 6, ALK = 7, FE = 8, BOR = 9, CYA = 10, phCoef = 11;
+        protected const int PH = 1, FCLhot = 2, BIG = 2, CU = 3, HARD = 4, TCLhot = 6, SHOCK = 6, ALK = 7, FE = 8, BOR = 9, CYA = 10, BLANK_WELL = 11;
         #endregion
 
         public int length { get; set; }
@@ -79,7 +79,7 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
         {
             // Zero or negative counts are treated as 0.1, so division by zero and Log10(0) never
             // happen. For example, sample 0 and blank 1000 give -log10(0.0001) = 4.
-            double ratio = ((sample > 0) ? Convert.ToDouble(sample) : 0.1) / ((blank > 0) ? Convert.ToDouble(blank) : 0.1);
+            double ratio = ((sample > 0) ? sample : 0.1) / ((blank > 0) ? blank : 0.1);
             // Can only happen when a count is negative, which leaves the ratio with a sign; this
             // keeps Log10 finite.
             if (ratio <= 0)
@@ -98,7 +98,7 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
 
             for (int i = 0; i < constants.Length; i++)
             {
-                y = y + constants[i] * Math.Pow(x, Convert.ToDouble(i));
+                y = y + constants[i] * Math.Pow(x, i);
             }
 
             return y;
@@ -362,23 +362,22 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
                 y.name = string.Format("Alkalinity - {0}", wedge);
             }
 
-            // This is already a concentration in ppm, despite the variable name. It goes through
-            // the banded offsets below.
-            var absorbance = polly(constants, abs(RawCounts[635][sampleWell], RawCounts[635][blankWell]));
+            // This is already a concentration in ppm. It goes through the banded offsets below.
+            var ppm = polly(constants, abs(RawCounts[635][sampleWell], RawCounts[635][blankWell]));
 
             // Stepped offsets: +2 in [0,5) and [40,45), +4 in [5,10) and [35,40), +6 in [10,15)
             // and [30,35), +8 in [15,20) and [25,30), +10 in [20,25). Values below 0 or from 45 up
             // pass through unchanged. For example, 22 becomes 32.
-            var yy = (absorbance < 45 && absorbance >= 40) ? absorbance + 2
-                : ((absorbance < 5 && absorbance >= 0) ? absorbance + 2
-                : ((absorbance < 40 && absorbance >= 35) ? absorbance + 4
-                : ((absorbance < 10 && absorbance >= 5) ? absorbance + 4
-                : ((absorbance < 35 && absorbance >= 30) ? absorbance + 6
-                : ((absorbance < 15 && absorbance >= 10) ? absorbance + 6
-                : ((absorbance < 30 && absorbance >= 25) ? absorbance + 8
-                : ((absorbance < 20 && absorbance >= 15) ? absorbance + 8
-                : ((absorbance >= 25 || absorbance < 20) ? absorbance
-                : absorbance + 10))))))));
+            var yy = (ppm < 45 && ppm >= 40) ? ppm + 2
+                : ((ppm < 5 && ppm >= 0) ? ppm + 2
+                : ((ppm < 40 && ppm >= 35) ? ppm + 4
+                : ((ppm < 10 && ppm >= 5) ? ppm + 4
+                : ((ppm < 35 && ppm >= 30) ? ppm + 6
+                : ((ppm < 15 && ppm >= 10) ? ppm + 6
+                : ((ppm < 30 && ppm >= 25) ? ppm + 8
+                : ((ppm < 20 && ppm >= 15) ? ppm + 8
+                : ((ppm >= 25 || ppm < 20) ? ppm
+                : ppm + 10))))))));
 
             y.value = Convert.ToDecimal(yy);
 
@@ -547,12 +546,11 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
         {
             var y = new TestResult() { name = "Borate", decimals = 0, units = "ppm", value = -1, range = "#" };
 
-            // Despite the name, this reads 428 nm. If A525 is zero the ratio is infinite or NaN,
-            // and the result stays "#".
-            var A568 = abs(RawCounts[428][sampleWell], RawCounts[428][blankWell]);
+            // If A525 is zero the ratio is infinite or NaN, and the result stays "#".
+            var A428 = abs(RawCounts[428][sampleWell], RawCounts[428][blankWell]);
             var A525 = abs(RawCounts[525][sampleWell], RawCounts[525][blankWell]);
 
-            var absorbance = A568 / A525;
+            var absorbance = A428 / A525;
             if (double.IsNaN(absorbance) || double.IsInfinity(absorbance))
                 return y;
 
@@ -575,12 +573,12 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
         {
             var y = new TestResult() { name = "Salt", decimals = 0, units = "ppm", value = -1, range = "#" };
 
-            // The names are swapped: A568 is 428 nm and A525 is 568 nm. The ratio used is 428 over
-            // 568; if A525 is zero it is infinite or NaN, and the result stays "#".
-            var A568 = abs(RawCounts[428][sampleWell], RawCounts[428][blankWell]);
-            var A525 = abs(RawCounts[568][sampleWell], RawCounts[568][blankWell]);
+            // The ratio used is 428 over 568 nm; if A568 is zero it is infinite or NaN, and the
+            // result stays "#".
+            var A428 = abs(RawCounts[428][sampleWell], RawCounts[428][blankWell]);
+            var A568 = abs(RawCounts[568][sampleWell], RawCounts[568][blankWell]);
 
-            var absorbance = A568 / A525;
+            var absorbance = A428 / A568;
             if (double.IsNaN(absorbance) || double.IsInfinity(absorbance))
                 return y;
 

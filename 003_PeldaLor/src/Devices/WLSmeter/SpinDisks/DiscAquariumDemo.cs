@@ -57,13 +57,13 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
                 value = -1,
                 range = "#"
             };
-            double rusult = polly(constants, abs(RawCounts[635][sampleWell], RawCounts[635][blankWell]));
-            result.value = (45 > rusult && 40 <= rusult) ? Convert.ToDecimal(rusult + 2) :
-                (40 > rusult && 35 <= rusult) ? Convert.ToDecimal(rusult + 4) :
-                    (35 > rusult && 30 <= rusult) ? Convert.ToDecimal(rusult + 6) :
-                        (30 > rusult && 25 <= rusult) ? Convert.ToDecimal(rusult + 8) :
-                            (25 > rusult && 20 <= rusult) ? Convert.ToDecimal(rusult + 10) :
-                                Convert.ToDecimal(rusult);
+            double alkValue = polly(constants, abs(RawCounts[635][sampleWell], RawCounts[635][blankWell]));
+            result.value = (45 > alkValue && 40 <= alkValue) ? Convert.ToDecimal(alkValue + 2) :
+                (40 > alkValue && 35 <= alkValue) ? Convert.ToDecimal(alkValue + 4) :
+                    (35 > alkValue && 30 <= alkValue) ? Convert.ToDecimal(alkValue + 6) :
+                        (30 > alkValue && 25 <= alkValue) ? Convert.ToDecimal(alkValue + 8) :
+                            (25 > alkValue && 20 <= alkValue) ? Convert.ToDecimal(alkValue + 10) :
+                                Convert.ToDecimal(alkValue);
             if (0 > result.value)
             {
                 result.value = 0;
@@ -104,11 +104,11 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
             // Alkalinity picks the curve pair: up to 55 averages 40 and 120, up to 100 averages 80
             // and 120, up to 160 uses 120 alone, and above that averages 200 and 120. Each lookup
             // needs that key in prConstants.
-            if (alk <= (decimal)55)
+            if (alk <= 55)
                 prSwitch = (polly(prConstants[40], prCalc) + polly(prConstants[120], prCalc)) / 2;
             else
-                prSwitch = ((decimal)55 < alk && (decimal)100 >= alk) ? (polly(prConstants[80], prCalc) + polly(prConstants[120], prCalc)) / 2 :
-                    ((decimal)100 < alk && (decimal)160 >= alk) ? polly(prConstants[120], prCalc) :
+                prSwitch = (55 < alk && 100 >= alk) ? (polly(prConstants[80], prCalc) + polly(prConstants[120], prCalc)) / 2 :
+                    (100 < alk && 160 >= alk) ? polly(prConstants[120], prCalc) :
                     (polly(prConstants[200], prCalc) + polly(prConstants[120], prCalc)) / 2;
             // The averaged value is used from 6.75 to 8.0; below that the low-range result is used
             // and above it the high-range result.

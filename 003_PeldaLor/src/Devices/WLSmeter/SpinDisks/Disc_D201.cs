@@ -70,7 +70,7 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
                 hardCoConstants.Add(0, new double[] { -4.7047, 536.25, -612.5, 535.53 });
                 hardCoSwitch = new double[] { 0, 1645, -1850.2, 1260.1 };
                 results.Add(runHARDTest(5, 11,
-                    hardCoConstants, 6, hardCoSwitch, (decimal)0)); ;
+                    hardCoConstants, 6, hardCoSwitch, 0));
                 results.Add(runSALTTest(4, 11, new double[] { -323.78, 4592.8, -3909.9, 19824 }));
 
                 // When the tick-15 pH was above 8.0, pH is worked out again from this later scan

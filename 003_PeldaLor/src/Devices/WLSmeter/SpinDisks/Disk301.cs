@@ -5,8 +5,8 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
 {
     /// <summary>
     /// Disk301 test series: spins at 5000 rpm, drops to 300 rpm, scans once at the sample tick for
-    /// chlorine, alkalinity and pH, then scans again at spindown for hardness, enzymes, cyanuric
-    /// acid and borate before stopping the disk.
+    /// chlorine, alkalinity and pH, then scans again at spindown for hardness, iron, copper,
+    /// cyanuric acid and borate before stopping the disk.
     /// </summary>
     class Disk301 : SpinDisk
     {
@@ -46,16 +46,16 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
             };
 
                 //get alkalinity result
-                resAlk = runALKTest(ALK, phCoef, new double[] { -25.57, 506.3, -728.7, 452 }, 0);
+                resAlk = runALKTest(ALK, BLANK_WELL, new double[] { -25.57, 506.3, -728.7, 452 }, 0);
 
                 // CurrentSample 0 and 1 run identical chlorine tests; sample 2 runs free chlorine
                 // only, with the hot flag set, and adds no total or combined result.
                 if (SpinDisk.CurrentSample == 0)
                 {
-                    TestResult resRegion80hot_fc = runFCLTest(FCLhot, phCoef, new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, false, 0, false);
+                    TestResult resRegion80hot_fc = runFCLTest(FCLhot, BLANK_WELL, new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, false, 0, false);
                     // Total chlorine takes the free chlorine value as input, so free chlorine must
                     // be computed first.
-                    TestResult resRegion80hot_tc = runTCLTest(TCLhot, phCoef, new double[] { -0.03803, 4.0811, 0.0889, 0.19548 }, resRegion80hot_fc.value, true, 0, false);
+                    TestResult resRegion80hot_tc = runTCLTest(TCLhot, BLANK_WELL, new double[] { -0.03803, 4.0811, 0.0889, 0.19548 }, resRegion80hot_fc.value, true, 0, false);
 
                     // Results are appended in display order: free, total, then combined chlorine.
                     results.Add(resRegion80hot_fc);
@@ -76,8 +76,8 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
 
                 else if (SpinDisk.CurrentSample == 1)
                 {
-                    TestResult resRegion80hot_fc = runFCLTest(FCLhot, phCoef, new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, false, 0, false);
-                    TestResult resRegion80hot_tc = runTCLTest(TCLhot, phCoef, new double[] { -0.03803, 4.0811, 0.0889, 0.19548 }, resRegion80hot_fc.value, true, 0, false);
+                    TestResult resRegion80hot_fc = runFCLTest(FCLhot, BLANK_WELL, new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, false, 0, false);
+                    TestResult resRegion80hot_tc = runTCLTest(TCLhot, BLANK_WELL, new double[] { -0.03803, 4.0811, 0.0889, 0.19548 }, resRegion80hot_fc.value, true, 0, false);
 
                     results.Add(resRegion80hot_fc);
                     results.Add(resRegion80hot_tc);
@@ -95,7 +95,7 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
 
                 else if (SpinDisk.CurrentSample == 2)
                 {
-                    TestResult resRegion80hot_fc = runFCLTest(FCLhot, phCoef, new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, true, 0, false);
+                    TestResult resRegion80hot_fc = runFCLTest(FCLhot, BLANK_WELL, new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, true, 0, false);
 
                     results.Add(resRegion80hot_fc);
                 }
@@ -104,7 +104,7 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
                 results.Add(resAlk);
 
                 //get pH for all of the regions
-                results.Add(runpHavgTest(langolier, phCoef, dictPhCoefsRegions, resAlk.value, 0));
+                results.Add(runpHavgTest(PH, BLANK_WELL, dictPhCoefsRegions, resAlk.value, 0));
 
                 //add log grid data
                 writeAbsGridToLog(RawCounts);
@@ -116,7 +116,7 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
                 RawCounts = SpinDisk.Meter.run_scan();
                 //get borate bead result
 
-                TestResult resBORbead = runBORBeadTest(BOR, phCoef, new double[] { -10.994, 32.138, 6.3945 });
+                TestResult resBORbead = runBORBeadTest(BOR, BLANK_WELL, new double[] { -10.994, 32.138, 6.3945 });
                 // Hardness coefficients keyed by region; for any CurrentSample outside 0 to 2 the
                 // dictionary stays empty and the offsets array has length zero.
                 Dictionary<int, double[]> dictHardCoefsRegions = new Dictionary<int, double[]>(5);
@@ -153,19 +153,19 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
                 }
 
                 //get hardness
-                results.Add(runHARDTest(HARD, phCoef, dictHardCoefsRegions, 5, hardHotColdOffests, 0));
+                results.Add(runHARDTest(HARD, BLANK_WELL, dictHardCoefsRegions, 5, hardHotColdOffests, 0));
 
-                //get free enzymes
-                results.Add(runFETest(FE, phCoef, new double[] { -0.02386, 2.481, 0.19 }));
+                //get iron
+                results.Add(runFETest(FE, BLANK_WELL, new double[] { -0.02386, 2.481, 0.19 }));
 
-                //get isocyenuric acid
-                results.Add(runCUTest(CU, phCoef, new double[] { 0, 8.633, -0.4238 }));
+                //get copper
+                results.Add(runCUTest(CU, BLANK_WELL, new double[] { 0, 8.633, -0.4238 }));
 
                 //if using QCs only, skip cya test
                 if (SpinDisk.CurrentSample != 2)
                 {
                     //get cyanuric acid
-                    results.Add(runCYATest(CYA, phCoef, new double[] { 1.5111, 78.656, -16.793, 27.12 }));
+                    results.Add(runCYATest(CYA, BLANK_WELL, new double[] { 1.5111, 78.656, -16.793, 27.12 }));
                 }
 
                 //add borate bead results

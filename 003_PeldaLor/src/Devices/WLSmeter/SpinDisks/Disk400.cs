@@ -40,16 +40,16 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
 
                 // Alkalinity is computed before pH because its value picks the pH coefficient
                 // region, but it is added to results after biguanide.
-                resAlk = runALKTest(ALK, phCoef, new double[] { -44.179, 403.75998, -435.83857, 276.62664 }, 0);
+                resAlk = runALKTest(ALK, BLANK_WELL, new double[] { -44.179, 403.75998, -435.83857, 276.62664 }, 0);
 
                 //get bignannide result
-                results.Add(runBIGTest(BIG, phCoef, new double[] { -54.1129810662, 510.8065195049, -963.1149142844, 855.493753729 }));
+                results.Add(runBIGTest(BIG, BLANK_WELL, new double[] { -54.1129810662, 510.8065195049, -963.1149142844, 855.493753729 }));
 
                 //add the alkalinity results
                 results.Add(resAlk);
 
                 //get pH for all of the regions
-                results.Add(runpHavgTest(langolier, phCoef, dictPhCoefsRegions, resAlk.value, 0));
+                results.Add(runpHavgTest(PH, BLANK_WELL, dictPhCoefsRegions, resAlk.value, 0));
 
                 //add log grid data
                 writeAbsGridToLog(RawCounts);
@@ -61,7 +61,7 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
                 RawCounts = SpinDisk.Meter.run_scan();
                 //get borate bead result
 
-                TestResult resBORbead = runBORTest(BOR, phCoef, new double[] { 193.7777958738, -654.5586997556, 847.4521906134, -410.9225996854 });
+                TestResult resBORbead = runBORTest(BOR, BLANK_WELL, new double[] { 193.7777958738, -654.5586997556, 847.4521906134, -410.9225996854 });
 
                 Dictionary<int, double[]> dictHardCoefsRegions = new Dictionary<int, double[]>(5);
 
@@ -74,19 +74,19 @@ namespace PeldaLor.Devices.WLSmeter.SpinDisks
                 // Same hardness table is used for every CurrentSample on this disk.
                 double[] hardHotColdOffests = new double[] { 0, 1450.7, -1087.9, 862.6 };
 
-                results.Add(runHARDTest(HARD, phCoef, dictHardCoefsRegions, 5, hardHotColdOffests, resBORbead.value));
+                results.Add(runHARDTest(HARD, BLANK_WELL, dictHardCoefsRegions, 5, hardHotColdOffests, resBORbead.value));
 
-                //get free enzymes
-                results.Add(runFETest(FE, phCoef, new double[] { -0.02386, 2.481, 0.19 }));
+                //get iron
+                results.Add(runFETest(FE, BLANK_WELL, new double[] { -0.02386, 2.481, 0.19 }));
 
-                //get isocyenuric acid
-                results.Add(runCUTest(CU, phCoef, new double[] { 0, 8.633, -0.4238 }));
+                //get copper
+                results.Add(runCUTest(CU, BLANK_WELL, new double[] { 0, 8.633, -0.4238 }));
 
                 //add borate bead results
                 results.Add(resBORbead);
 
                 //get shock
-                results.Add(runSHOCKTest(SHOCK, phCoef, new double[] {0, 100.921778433 }));
+                results.Add(runSHOCKTest(SHOCK, BLANK_WELL, new double[] {0, 100.921778433 }));
 
                 //add log grid data
                 writeAbsGridToLog(RawCounts);
