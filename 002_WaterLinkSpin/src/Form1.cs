@@ -57,7 +57,7 @@ namespace WaterLink_Spin
             {
                 // Drops results whose range is "#" or whose value is -1; only the survivors reach
                 // the pipe and results file.
-                if(res.range != "#" && res.value != System.Convert.ToDecimal(-1))
+                if(res.range != "#" && res.value != -1)
                     textLines.Add(res.ToAPIString());
             }
 
@@ -87,7 +87,7 @@ namespace WaterLink_Spin
                 List<APITestReslut> tmp = new List<APITestReslut>();
                 foreach (APITestReslut res in results)
                 {
-                    if (res.range != "#" && res.value != System.Convert.ToDecimal(-1))
+                    if (res.range != "#" && res.value != -1)
                         tmp.Add(res);
                 }
 
@@ -207,18 +207,14 @@ namespace WaterLink_Spin
 
         public string ToDisplayString()
         {
-            var returnString = string.Format("{0}{1}:{2}{3}", range, name, getRoundedvalue(), units);
-
-            return returnString;
+            return string.Format("{0}{1}:{2}{3}", range, name, getRoundedvalue(), units);
         }
 
         public string ToAPIString()
         {
             // The format prints at most three decimals and no trailing zeros: 7.500 prints as
             // "7.5", 0 prints as "0".
-            var returnString = string.Format("{0}{1}:{2:###0.###}{3}", range, name, getRoundedvalue(), units);
-
-            return returnString;
+            return string.Format("{0}{1}:{2:###0.###}{3}", range, name, getRoundedvalue(), units);
         }
 
         /// <summary>

@@ -58,7 +58,6 @@ namespace PeldaLor.ServerAPI
                 return;
 
             var context = listner.EndGetContext(result);
-            var req = context.Request;
             var resp = context.Response;
 
             resp.AddHeader("Access-Control-Allow-Origin", "*");
